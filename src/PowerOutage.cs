@@ -52,6 +52,7 @@ public class PowerOutage : MonoBehaviour, GameInterface.IGame {
     void Update()
     {
 		if (Input.GetKeyDown (KeyCode.L)) {
+			ActivateGameCall ();
 		}
     }
 
@@ -101,6 +102,7 @@ public class PowerOutage : MonoBehaviour, GameInterface.IGame {
 
     public void PowerUp()
     {
+        inPlay = false;
         PowerUpGames();
         PowerUpLights();
         // Hides the panel that TimeCountdown showed.

@@ -140,7 +140,7 @@ public class SimonSays : MonoBehaviour, GameInterface.IGame
 	}
 
 
-    void CheckAnswer(int ans)
+    public void CheckAnswer(int ans)
     {
         if (!inPlay)
         {
