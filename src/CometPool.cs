@@ -31,6 +31,7 @@ public class CometPool : MonoBehaviour
     {
         var pos = comet.transform.localPosition;
         pos.y = 100000;
+        comet.transform.localPosition = pos;
         comet.GetComponent<Comet>().DeactivateComet();
     }
 
@@ -40,6 +41,7 @@ public class CometPool : MonoBehaviour
         {
             var pos = comet.transform.localPosition;
             pos.y = 100000;
+            comet.transform.localPosition = pos;
             comet.GetComponent<Comet>().DeactivateComet();
         }
     }
