@@ -184,7 +184,9 @@ public class HeatShields : MonoBehaviour, GameInterface.IGame {
 		foreach (var c in checks) {
 			float overCheck = c + errorMargin;
 			float underCheck = c - errorMargin;
-			if (compareNum <= overCheck && compareNum >= underCheck) {
+			// Measured the short way round, so that 358 and 2 are 4° apart.
+			float compare = c + Mathf.DeltaAngle (c, compareNum);
+			if (compare <= overCheck && compare >= underCheck) {
 				return true;
 			}
 		}
