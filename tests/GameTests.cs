@@ -191,9 +191,11 @@ public class GameTests
         Wait(0.1f);
         Assert.NotEqual(ring2, Angle("Ring2"));
 
+        var console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
         StopRing(() => Offset("Ring2", "Ring3") is > 30 and < 60);
+        Console.SetOut(console);
         var ring3 = Angle("Ring3");
         Wait(0.1f);
         Assert.NotEqual(ring3, Angle("Ring3"));
