@@ -150,7 +150,9 @@ public class SimonSays : MonoBehaviour, GameInterface.IGame
 			UIAudio.PlayOneShot (buttonPress);
 		} else 
 		{
-			// StartGame resets currIndex. The running countdown keeps going across retries.
+			// StartGame resets currIndex and turns the buttons back on. The running countdown keeps
+			// going across retries.
+			DeactivateSequenceButtons ();
 			StartCoroutine (DelayStartGame());
 			UIAudio.PlayOneShot (wrongAnswer);
 			return;

@@ -223,6 +223,9 @@ public class GameTests
         AlignRings();
         var sequence = WatchSimon();
         Tap("Simon" + ((sequence[0] + 1) % 4 + 1));
+        // Presses before the new sequence starts are not taken.
+        sequence.ForEach(i => Tap("Simon" + (i + 1)));
+        Assert.Equal(Color.red, LightOf("Simon"));
         Wait(0.6f);
         Assert.True(Shown("SimonBlock"));
         RepeatSimon();
