@@ -32,7 +32,7 @@ public static class Scene
         {
             var comet = Add<Comet>("Comet" + i, asteroids.cometPool.gameObject);
             comet.transform.localPosition = new Vector3(0, 100000, 0);
-            comet.speed = 6;
+            comet.speed = 1;
             comet.cometImg = comet.gameObject.AddComponent<Image>();
             comet.cometImg.enabled = false;
             comet.explosionImg = Add<Image>("Comet" + i + "Explosion", comet.gameObject);

@@ -26,6 +26,8 @@ public class Comet : MonoBehaviour
     {
         cometImg.enabled = true;
         active = true;
+        // A comet still in flight is reused by the pool; its one MoveDown starts over.
+        StopCoroutine("MoveDown");
         StartCoroutine("MoveDown");
     }
 
@@ -82,7 +84,7 @@ public class Comet : MonoBehaviour
         {
             Vector3 newPosition = myTrans.localPosition;
             newPosition.y -= 5.0f;
-            myTrans.position = Vector3.MoveTowards(myTrans.position, homingPos.position, Time.deltaTime * speed);
+            myTrans.position = Vector3.MoveTowards(myTrans.position, homingPos.position, 0.1f * speed);
 
 
 

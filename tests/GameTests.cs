@@ -175,6 +175,15 @@ public class GameTests
         Find<Comet>("Comet1").BlowUp();
         Assert.Equal(Color.red, LightOf("Heat"));
 
+        // A comet still in flight when the pool wraps starts again from the top at its own speed.
+        Scene.Load();
+        var comet1 = GameObject.Find("Comet1").transform;
+        Find<CometPool>("CometPool").GetComponentsInChildren<Comet>().ToList().ForEach(c => c.speed = 0.1f);
+        Wait(0.2f);
+        Until(() => comet1.localPosition.y == asteroids.ySpawn);
+        Wait(1);
+        Assert.InRange(asteroids.ySpawn - comet1.localPosition.y, 0.08f, 0.12f);
+
         Scene.Load();
         Until(() => Shown("GameOverPanel"));
         Assert.Equal(-1, Find<AsteroidDestroyer>("AsteroidDestroyer").lives);
