@@ -108,6 +108,8 @@ public class AsteroidDestroyer : MonoBehaviour, GameInterface.IGame
 	private void StopSimulation(){
 		// SpawnComets never exits on its own, so this is what ends it.
 		StopAllCoroutines ();
+		// PlayAudio is stopped too, so the warning is allowed again by hand.
+		playingAudio = false;
 		cometPool.CollectAllComents ();
 		inPlay = false;
 	}
