@@ -177,8 +177,9 @@ public class GameTests
 
         // A comet still in flight when the pool wraps starts again from the top at its own speed.
         Scene.Load();
+        asteroids = Find<AsteroidDestroyer>("AsteroidDestroyer");
         var comet1 = GameObject.Find("Comet1").transform;
-        Find<CometPool>("CometPool").GetComponentsInChildren<Comet>().ToList().ForEach(c => c.speed = 0.1f);
+        Array.ForEach(asteroids.cometPool.GetComponentsInChildren<Comet>(), c => c.speed = 0.1f);
         Wait(0.2f);
         Until(() => comet1.localPosition.y == asteroids.ySpawn);
         Wait(1);
