@@ -82,8 +82,6 @@ public class Comet : MonoBehaviour
     {
         while (!blowingUp && active)    
         {
-            Vector3 newPosition = myTrans.localPosition;
-            newPosition.y -= 5.0f;
             myTrans.position = Vector3.MoveTowards(myTrans.position, homingPos.position, 0.1f * speed);
 
 
