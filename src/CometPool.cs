@@ -32,7 +32,7 @@ public class CometPool : MonoBehaviour
         var pos = comet.transform.localPosition;
         pos.y = 100000;
         comet.transform.localPosition = pos;
-        comet.GetComponent<Comet>().DeactivateComet();
+        comet.DeactivateComet();
     }
 
     public void CollectAllComents()
@@ -42,7 +42,7 @@ public class CometPool : MonoBehaviour
             var pos = comet.transform.localPosition;
             pos.y = 100000;
             comet.transform.localPosition = pos;
-            comet.GetComponent<Comet>().DeactivateComet();
+            comet.DeactivateComet();
         }
     }
 }
