@@ -176,8 +176,7 @@ public class HeatShields : MonoBehaviour, GameInterface.IGame {
 		for (int i = 0; i < 4; i++) {
 			tempBase += 90.0f;
 			if (tempBase > 359) {
-				float tempOver = tempBase - 360;
-				tempBase = 0 + tempOver;
+				tempBase -= 360;
 			}
 			checks [i] = tempBase;
 		}
