@@ -223,7 +223,7 @@ public class SimonSays : MonoBehaviour, GameInterface.IGame
     {
         // Values are 0–3, because the int Random.Range excludes its upper bound. Only the first
         // numbersInSequence (4) of the 8 slots are filled; the rest stay 0.
-        int[] randomNums = new int[(1 * 2) * 4];
+        int[] randomNums = new int[8];
         for (int i = 0; i < numbersInSequence; i++)
         {
             randomNums[i] = Random.Range(0, 4);
