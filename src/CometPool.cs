@@ -39,10 +39,7 @@ public class CometPool : MonoBehaviour
     {
         foreach (var comet in comets)
         {
-            var pos = comet.transform.localPosition;
-            pos.y = 100000;
-            comet.transform.localPosition = pos;
-            comet.DeactivateComet();
+            ReturnComet(comet);
         }
     }
 }
